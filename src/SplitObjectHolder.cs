@@ -1,0 +1,7 @@
+using UnityEngine;
+
+// スプリットするオブジェクト(メイン、ボスが持つ)
+
+public class SplitObjectHolder : MonoBehaviour {
+
+}
