@@ -124,3 +124,37 @@ public enum AchievementId
 	ViewEnding = 0x1 << 10,
 	GetAllStar = 0x1 << 11
 }
+
+public enum TweenType
+{
+	Linear,
+	EaseInQuad,
+	EaseOutQuad,
+	EaseInOutQuad,
+	EaseInCubic,
+	EaseOutCubic,
+	EaseInOutCubic,
+	EaseInQuart,
+	EaseOutQuart,
+	EaseInOutQuart,
+	EaseInQuint,
+	EaseOutQuint,
+	EaseInOutQuint,
+	EaseInSine,
+	EaseOutSine,
+	EaseInOutSine,
+	EaseInExpo,
+	EaseOutExpo,
+	EaseInOutExpo,
+	EaseInCirc,
+	EaseOutCirc,
+	EaseInOutCirc,
+	EaseInBack,
+	EaseOutBack,
+	EaseInOutBack,
+	EaseInBounce,
+	EaseOutBounce,
+	EaseInOutBounce,
+	SineWave,
+	TriangularWave
+}

@@ -140,7 +140,7 @@ public class InputRelationDialog : Popup {
 
 	bool OnErrorButtonDown( MessageBox.ResultType result, GarvevikWWWERROR error)
 	{
-		if (result == MessageBox.ResultType.Yes)
+		if (result == MessageBox.ResultType.OK)
 		{
 			if (error.url_flg)  //URLの表示
 			{

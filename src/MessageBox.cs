@@ -74,7 +74,7 @@ public class MessageBox : Popup {
 		SetMessage( message );
 		StretchSize();
 
-		Show();
+		Show(null);
 	}
 	
 	private void ShowQuick_( string message, string ok, string cancel, ButtonDownCallback onButtonDown, CloseCallback onClose ) {
@@ -82,7 +82,7 @@ public class MessageBox : Popup {
 		SetMessage( message );
 		StretchSize();
 		
-		ShowQuick();
+		ShowQuick(null);
 	}
 
 	public void SetButton( string ok, string cancel, ButtonDownCallback onButtonDown = null, CloseCallback onClose = null ) {

@@ -301,7 +301,7 @@ public class Taste {
 			var messageBox = Taste.ShowMessage("ゲームを終了しますか？",
 			                                   "はい", "いいえ",
 			                                   result => {
-				if (result == MessageBox.ResultType.Ok) {
+				if (result == MessageBox.ResultType.OK) {
 					Taste.DelayCall(Quit, 0.5f);
 					return false;
 				}

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Garvevik;
 
 public class TasteSound
 {
@@ -91,12 +92,12 @@ public class TasteSound
 	/// <summary>
 	/// Only queues effects; nothing is loaded until Load is called. Duplicates are loaded again.
 	/// </summary>
-	public static void SetSE(IEnumerable<SoundEffect> soundEffects){
+	public static void SetSE(params SoundEffect[] soundEffects){
 		Initialize();
 		nextSE.AddRange( soundEffects);
 	}
 
-	public static void SetBGM( IEnumerable<BackGroundMusic> backGroundMusics){
+	public static void SetBGM( params BackGroundMusic[] backGroundMusics){
 		Initialize();
 		nextBGM.AddRange( backGroundMusics);
 	}
