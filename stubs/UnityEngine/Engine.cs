@@ -128,9 +128,7 @@ namespace UnityEngine
 		static bool Runs(Behaviour b) => !b.destroyed && b.awoken && b.enabled && b.gameObject.activeInHierarchy;
 		static void Run(Behaviour b, string name)
 		{
-			if (!Runs(b)) return;
-			if (!b.started) { b.started = true; Call(b, "Start"); if (!Runs(b)) return; }
-			Call(b, name);
+			if (Runs(b) && b.started) Call(b, name);
 		}
 
 		/// <summary>Runs one frame of 1/60 s.</summary>
