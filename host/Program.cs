@@ -18,7 +18,7 @@ public static class Program
 			try {
 				if (!Commands.Execute(line)) break;
 			} catch (Exception e) {
-				Console.WriteLine("[error] " + e.GetBaseException().Message);
+				Console.WriteLine("[error] " + e.GetBaseException().Message + (Environment.GetEnvironmentVariable("HOST_TRACE") != null ? "\n" + e : ""));
 			}
 		}
 		return 0;

@@ -95,6 +95,7 @@ public static partial class Scenes
 		Add<Animator>(player).stateEndEvents["Goal"] = "OnEndClearAnimation";
 		Add<Pausable>(player);
 		var pc = Add<PlayerController>(player);
+		game.player = player;
 		Go("BlackHole", player, 0.3f, 0);
 		var baloon = Go("Baloon", player, 0, 1.2f);
 		Add<SpriteRenderer>(baloon);
@@ -121,6 +122,7 @@ public static partial class Scenes
 		var sc = Add<StageController>(stage);
 		sc.worldNo = world;
 		sc.stageNo = stageNo;
+		game.stage = stage;
 		Scroller("Ceiling", stage, player, 1f, 6f, "Sky", "Roof", null);
 		Scroller("Background", stage, player, 0.5f, 0f, null, null, null);
 		Scroller("Ground", stage, player, 1f, -6f, "Ground", "Floor", Resources.Load<GameObject>("Prefabs/Piece"));
