@@ -130,6 +130,7 @@ public static class Commands
 		if (button != null && !button.interactable) s += " (not interactable)";
 		if (t.localScale != Vector3.one) s += " scale " + t.localScale;
 		if (!(t is RectTransform) && t.localPosition != Vector3.zero) s += " pos " + t.position;
+		if (t.localEulerAngles != Vector3.zero) s += " rot " + t.localEulerAngles;
 		Print(s);
 		for (int i = 0; i < t.childCount; i++) if (t.GetChild(i).gameObject.activeSelf) Show(t.GetChild(i), depth + 1);
 	}

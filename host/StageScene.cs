@@ -140,6 +140,7 @@ public static partial class Scenes
 		launcher.bulletTrigger = sweetTrigger;
 		var bullet = Obstacle<Bullet>("Bullet", launcher.gameObject, 0f, 0.5f);
 		bullet.velocity = new Vector2(-4f, 3f);
+		bullet.GetComponent<Rigidbody2D>().isKinematic = false;
 		launcher.bullet = bullet.gameObject;
 		var explosion = Obstacle<Explosion>("Explosion", course, 48f, 1f);
 		explosion.bomb = Go("Bomb", explosion.gameObject);
@@ -162,6 +163,7 @@ public static partial class Scenes
 		pendulum2.duration = 2f; pendulum2.angular = 60f;
 		var milestone = Obstacle<Milestone>("Milestone", course, 84f, 0f);
 		milestone.particle = Particle("MilestoneParticle", milestone.gameObject);
+		milestone.GetComponent<Rigidbody2D>().isKinematic = false;
 		Spinner("GroupLeft", course, 88f, "group1");
 		Spinner("GroupRight", course, 94f, "group1");
 		Trigger("Goal", course, 110f, "Goal");

@@ -95,7 +95,7 @@ namespace UnityEngine
 			d = d % 360.0;
 			if (d < 0) d += 360.0;
 			if (d > 359.9995) d = 0;
-			return (float)Math.Round(d, 4);
+			return (float)Math.Round(d, 4) + 0f;
 		}
 
 		public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
