@@ -33,7 +33,11 @@ namespace UnityEngine
 
 		internal static void Register(GameObject go) => objects.Add(go);
 
-		public static void RegisterScene(string name, Action build) { scenes[name] = build; sceneOrder.Add(name); }
+		public static void RegisterScene(string name, Action build)
+		{
+			if (!scenes.ContainsKey(name)) sceneOrder.Add(name);
+			scenes[name] = build;
+		}
 		public static void RegisterPrefab(string path, Func<GameObject> build) => prefabBuilders[path] = build;
 		internal static string SceneName(int index) => index >= 0 && index < sceneOrder.Count ? sceneOrder[index] : null;
 
@@ -46,12 +50,12 @@ namespace UnityEngine
 			return prefabs[path] = p;
 		}
 
-		/// <summary>Clears every object and the frame clock, as a fresh start of the player.</summary>
+		/// <summary>Clears the scene's objects, keeping those kept across scene loads, as a new scene of the same run.</summary>
 		public static void Reset()
 		{
-			foreach (var go in objects.ToArray()) DestroyNow(go);
-			objects.Clear(); destroyQueue.Clear(); pendingLevel = null;
-			Time.Reset(); fixedTime = 0; QuitRequested = false; Input.EndFrame();
+			foreach (var o in destroyQueue.ToArray()) DestroyNow(o);
+			foreach (var go in objects.Where(g => g.transform.parent == null && !g.keep).ToArray()) DestroyNow(go);
+			destroyQueue.Clear(); pendingLevel = null; QuitRequested = false; Input.EndFrame();
 		}
 
 		/// <summary>Builds a scene at once, as the player does at start.</summary>

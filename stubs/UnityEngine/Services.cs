@@ -17,7 +17,6 @@ namespace UnityEngine
 		public static float deltaTime => inFixed ? fixedDeltaTime : 1f / 60f;
 		public static float fixedDeltaTime => 0.02f;
 		internal static void Advance() { frameCount++; now = frameCount / 60f; }
-		internal static void Reset() { frameCount = 0; now = 0; }
 	}
 
 	public static class Screen
