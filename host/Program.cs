@@ -54,6 +54,7 @@ public static class Commands
 			else if (rest != null) {
 				var m = rest.Split(new[] { ' ' }, 2);
 				if (m.Length == 1) target.SendMessage(m[0]);
+				else if (int.TryParse(m[1], out var i)) target.SendMessage(m[0], i);
 				else if (float.TryParse(m[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var f)) target.SendMessage(m[0], f);
 				else target.SendMessage(m[0], m[1]);
 				Engine.Step();
