@@ -32,8 +32,6 @@ public static partial class Scenes
 		Add<TasteCommon>(Go("TasteCommon"));
 	}
 
-	static MessageBox messageBoxTemplate;
-
 	static GameObject MessageBoxPrefab()
 	{
 		var box = Popup<MessageBox>("MessageBox", null, false);

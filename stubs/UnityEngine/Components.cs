@@ -70,7 +70,6 @@ namespace UnityEngine
 	{
 		static readonly string[] layers = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Player", "Object", "Ghost", "Ground", "Sky", "Item" };
 		public static int NameToLayer(string name) => System.Array.IndexOf(layers, name);
-		public static string LayerToName(int layer) => layer >= 0 && layer < layers.Length ? layers[layer] : "";
 	}
 
 	public class Renderer : Component

@@ -51,7 +51,6 @@ namespace UnityEngine
 			}
 			return t;
 		}
-		public Transform Find(string path) => FindChild(path);
 
 		public Vector3 position
 		{
@@ -80,11 +79,7 @@ namespace UnityEngine
 		}
 
 		public void Translate(Vector3 t) => position += rotation * t;
-		public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
 		public void Rotate(float x, float y, float z) => localRotation = localRotation * Quaternion.Euler(x, y, z);
-		public void Rotate(Vector3 e) => Rotate(e.x, e.y, e.z);
-
-		internal string Path => parentT == null ? gameObject.name : parentT.Path + "/" + gameObject.name;
 	}
 
 	public class RectTransform : Transform
