@@ -7,7 +7,7 @@ using static Build;
 
 public static partial class Scenes
 {
-	/// <summary>An obstacle of sweets: tagged Object on the Object layer, breakable, pinned by one fixture.</summary>
+	/// <summary>An obstacle of sweets: tagged Object on the Object layer, breakable with its sprite collider, pinned by one fixture.</summary>
 	static T Obstacle<T>(string name, GameObject parent, float x, float y) where T : Gimmick
 	{
 		var go = Go(name, parent, x, y);
@@ -19,6 +19,7 @@ public static partial class Scenes
 		body.isKinematic = true;
 		Add<Pausable>(go);
 		Add<D2D_DestructibleSprite>(go);
+		Add<D2D_SpriteCollider>(go);
 		Add<D2D_Fixture>(Go("Fixture", go));
 		var gimmick = Add<T>(go);
 		gimmick.sweetType = SweetType.Candy;
@@ -140,7 +141,6 @@ public static partial class Scenes
 		launcher.bulletTrigger = sweetTrigger;
 		var bullet = Obstacle<Bullet>("Bullet", launcher.gameObject, 0f, 0.5f);
 		bullet.velocity = new Vector2(-4f, 3f);
-		bullet.GetComponent<Rigidbody2D>().isKinematic = false;
 		launcher.bullet = bullet.gameObject;
 		var explosion = Obstacle<Explosion>("Explosion", course, 48f, 1f);
 		explosion.bomb = Go("Bomb", explosion.gameObject);

@@ -69,9 +69,11 @@ public class Explosion : TweenGimmick<Explosion.StateType>
 	
 	private void OnUpdateExplosion(float r)
 	{
-		// The bomb grows from its authored scale towards a uniform explodeSize; Start must have
-		// seen bomb as non-null.
-		Vector3 d = Vector3.one * explodeSize - startBombScale;
-		bomb.transform.localScale = startBombScale + d * r;
+		// The bomb grows from its authored scale towards a uniform explodeSize.
+		if (bomb != null)
+		{
+			Vector3 d = Vector3.one * explodeSize - startBombScale;
+			bomb.transform.localScale = startBombScale + d * r;
+		}
 	}
 }

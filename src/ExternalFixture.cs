@@ -124,9 +124,9 @@ public class ExternalFixture : MonoBehaviour
 			if (destructible != null)
 			{
 				// The alpha under the anchor point is read after the surface changed; below
-				// Threshold the surface is treated as gone and the fixture is destroyed.
+				// Threshold (a fraction of full alpha) the surface is treated as gone and the fixture is destroyed.
 				byte a = destructible.GetAlpha(transform.TransformPoint(Vector3.zero));
-				if (a < Threshold)
+				if (a / 255f < Threshold)
 				{
 					DestroyFixture();
 				}

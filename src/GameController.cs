@@ -389,9 +389,11 @@ public class GameController : MonoBehaviour {
 				"onupdate", "OnUpdateLifeGage",
 				"onupdatetarget", this.gameObject));
 			// ライフ数が1になったらゲージを点滅させる
+			if (coroFadeGageEffect != null) {
+				StopCoroutine(coroFadeGageEffect);
+				gageEffect.CrossFadeAlpha(0, 0, true);
+			}
 			if (life == 1) {
-				// Every time life drops to 1, a new blinking coroutine starts, and the handle
-				// keeps only the newest one.
 				coroFadeGageEffect = StartCoroutine(FadeGageEffect());
 			}
 		}

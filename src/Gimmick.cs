@@ -469,9 +469,8 @@ public class Gimmick : MonoBehaviour
 		cng.isActivated = isActivated;
 		cng.isKinematic = isKinematic;
 
-		// This is set to the inverse of the source state, so the clone's flag differs from its
-		// real collider state and the next Enable or Disable call on it does take effect.
-		cng.isEnabledSpriteCollider = !isEnabledSpriteCollider;
+		// The clone's colliders are copied in the source's state, so its flag matches them.
+		cng.isEnabledSpriteCollider = isEnabledSpriteCollider;
 		CheckPositionActivation();
 	}
 	

@@ -94,9 +94,10 @@ public class Pausable : MonoBehaviour
 	}
 
 	void PauseRig2D(){
-		// Only this object's own body is saved; bodies on children are not.
+		// Only this object's own body is saved; bodies on children are not. A body already
+		// stopped by an earlier partial pause keeps the values saved then.
 		rig2d = GetComponent<Rigidbody2D> ();
-		if (rig2d != null) {
+		if (rig2d != null && status == PauseStatus.UnPaused) {
 			velocity = rig2d.velocity;
 			angularVelocity = rig2d.angularVelocity;
 			kinematic = rig2d.isKinematic;

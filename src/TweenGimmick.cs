@@ -164,7 +164,7 @@ public class TweenGimmick<StateType> : Gimmick where StateType : struct
 		case TweenType.EaseInOutBack:
 			return CalcRatioInOut (TweenType.EaseInBack, r);
 
-		case TweenType.EaseInBounce:
+		case TweenType.EaseOutBounce:
 			if( r < (1 / 2.75f) ) {
 				return 7.5625f * r * r;
 			} else if(r < (2/2.75f) ) {
@@ -177,8 +177,8 @@ public class TweenGimmick<StateType> : Gimmick where StateType : struct
 				r -= (2.625f/2.75f);
 				return 7.5625f*r * r + 0.984375f;
 			}
-		case TweenType.EaseOutBounce:
-			return CalcRatioOut (TweenType.EaseInBounce, r);
+		case TweenType.EaseInBounce:
+			return CalcRatioOut (TweenType.EaseOutBounce, r);
 		case TweenType.EaseInOutBounce:
 			return CalcRatioInOut (TweenType.EaseInBounce, r);
 		case TweenType.SineWave:

@@ -16,9 +16,8 @@ public class Wind : Gimmick
 			sr.enabled = false;
 		}
 
-		// Mathf.Sin takes radians while eulerAngles.z is in degrees, so the colour follows sin of
-		// the raw degree value.
-		if (Mathf.Sin (transform.eulerAngles.z) < 0) {
+		// Mathf.Sin takes radians, so eulerAngles.z is converted from degrees.
+		if (Mathf.Sin (transform.eulerAngles.z * Mathf.Deg2Rad) < 0) {
 			particle.startColor = downColor;
 		} else {
 			particle.startColor = upColor;
