@@ -179,6 +179,7 @@ public class EndingMGR : MonoBehaviour {
 			TasteSocial.ReportAchievement (AchievementId.ViewEnding);
 			TasteSound.FadeOutBGM(0.6f);
 			Taste.LoadLevel ("Title");
+			return;
 		}
 		head++;
 		locked = false;

@@ -133,6 +133,7 @@ public class InitMGR : MonoBehaviour {
 			trans.localPosition += Vector3.up * offset;
 		}
 		
+		idText.text = string.Format("ID: {0}", userId);
 		versionText.gameObject.SetActive(true);
 		versionText.text = string.Format("Version: {0}", Native.GetAppVersion());
 	}

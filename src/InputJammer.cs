@@ -123,8 +123,10 @@ class InputJammer : MonoBehaviour
 	/// </summary>
 	public void FadeOut(float time, Color color, System.Action onFadeOut = null)
 	{
+		// A fade still running leaves the panel only partly covering, so it fades out anew.
+		bool fading = fade != null;
 		StopFade();
-		if(!panel.activeSelf)
+		if(!panel.activeSelf || fading)
 			fade = StartCoroutine(FadeOutImpl(time, color, onFadeOut));
 		else if(onFadeOut != null)
 			onFadeOut();

@@ -127,11 +127,11 @@ public class OpeningMGR : MonoBehaviour
 
 	public void LoadNextScene ()
 	{
-		// The opening is marked as played before the check below, so with the flag stored at once
-		// the WorldSelect branch is taken.
+		// The first opening goes back to Title; a replay from the gallery goes to WorldSelect.
+		bool played = DataController.IsPlayedOpening();
 		DataController.UpdatePlayedOpening (true);
         TasteSocial.ReportAchievement(AchievementId.ViewOpening);
-		if (!DataController.IsPlayedOpening()) {
+		if (!played) {
 			Taste.LoadLevel ("Title");
 		} else {
 			Taste.LoadLevel ("WorldSelect");

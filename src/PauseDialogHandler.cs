@@ -22,10 +22,7 @@ public class PauseDialogHandler : DialogHandler {
 			stars[i] = transform.FindChild ("Frame/Star" + (i + 1).ToString ()).gameObject;
 		}
 		for (var i = 0; i < 3; i++) {
-			// Stars are only ever set on here, never cleared.
-			if (achieved[i]) {
-				stars[i].GetComponent<AchievementStar>().isAchieved = true;
-			}
+			stars[i].GetComponent<AchievementStar>().isAchieved = achieved[i];
 		}
 		base.Show ();
 	}

@@ -23,10 +23,10 @@ public class PopupManager : MonoBehaviour
 
 	private void Awake()
 	{
-		// A second manager destroys only this component, yet the next line still makes it the
-		// current one.
+		// A second manager destroys only this component and leaves the first one current.
 		if (manager != null) {
 			GameObject.Destroy(this);
+			return;
 		}
 		manager = this;
 	}

@@ -314,7 +314,7 @@ public class SoundController : SingletonMonoBehaviour<SoundController> {
 	
 	public int PlaySE(int index)
 	{
-		return PlaySE(SE[index], volume.SE);
+		return PlaySE(SE[index], 1f);
 	}
 	
 	public int PlaySE(int index, float vol)
@@ -324,7 +324,7 @@ public class SoundController : SingletonMonoBehaviour<SoundController> {
 	
 	public int PlaySE(AudioClip se)
 	{
-		return PlaySE(se, volume.SE);
+		return PlaySE(se, 1f);
 	}
 	
 	public int PlaySE(AudioClip se, float vol)
@@ -337,8 +337,7 @@ public class SoundController : SingletonMonoBehaviour<SoundController> {
 		for (int i = 0; i < SEsources.Length; i++) {
 			if (!SEsources[i].isPlaying) {
 				SEsources[i].clip = se;
-				// Effective volume is master times the argument, e.g. 0.8 * 0.5 = 0.4; PlaySE(int)
-				// passes volume.SE and so squares it.
+				// Effective volume is master times the argument, e.g. 0.8 * 0.5 = 0.4.
 				SEsources[i].volume = volume.SE * vol * 1f;
 				SEsources[i].Play();
 				SeFadeFlag[i] = (int)BgmFade.Idle;

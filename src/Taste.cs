@@ -405,7 +405,7 @@ public class Taste {
 		}
 		else {
 			var obj = new GameObject("DelayCall");
-			var mb = obj.AddComponent<MonoBehaviour>();
+			var mb = obj.AddComponent<CoroutineRunner>();
 			mb.StartCoroutine(DeleteCall(f, obj));
 		}
 	}

@@ -46,7 +46,7 @@ public class TasteCommon : MonoBehaviour {
 	}
 
 	void OnDestroy() {
-		current = null;
+		if (current == this) current = null;
 	}
 
 	void Start() {

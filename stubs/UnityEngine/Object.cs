@@ -80,6 +80,8 @@ namespace UnityEngine
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 		public Component AddComponent(Type type)
 		{
+			// As in the engine, the base MonoBehaviour is no script and can't be added.
+			if (type == typeof(MonoBehaviour)) { Debug.LogError("AddComponent: MonoBehaviour is not a script"); return null; }
 			if (typeof(UI.Graphic).IsAssignableFrom(type) || typeof(Canvas).IsAssignableFrom(type)) UseRectTransform();
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.gameObject = this;
