@@ -66,9 +66,10 @@ public static class Build
 
 	public static GameObject Frame(Popup popup) => popup.frame.gameObject;
 
+	/// <summary>A screen-space canvas: its rect sits at the centre of the screen.</summary>
 	public static GameObject Canvas(string name = "Canvas")
 	{
-		var go = Ui(name);
+		var go = Ui(name, null, Screen.width / 2f, Screen.height / 2f);
 		go.AddComponent<Canvas>();
 		go.AddComponent<CanvasScaler>();
 		return go;

@@ -43,7 +43,7 @@ public class Tutorial2 : MonoBehaviour {
 	}
 	
 	void PlayerResetPos(){
-		iTween.MoveTo(gameObject, iTween.Hash("position", pos, "oncomplete", "PlayerFadeIn"));
+		iTween.MoveTo(gameObject, iTween.Hash("position", pos, "islocal", true, "oncomplete", "PlayerFadeIn"));
 	}
 	
 	void PlayerFadeIn(){
@@ -52,7 +52,7 @@ public class Tutorial2 : MonoBehaviour {
 	
 	Vector3[] movepath;
 	void MovePath(){
-		iTween.MoveTo(gameObject, iTween.Hash("path", movepath, "time", 2, "movetopath", false, "islocal", true, "eastype", iTween.EaseType.easeOutSine, "oncomplete", "FadeIn" ) );
+		iTween.MoveTo(gameObject, iTween.Hash("path", movepath, "time", 2, "movetopath", false, "islocal", true, "easetype", iTween.EaseType.easeOutSine, "oncomplete", "FadeIn" ) );
 	}
 	
 	void FadeIn(){

@@ -51,7 +51,7 @@ public class Tutorial5 : MonoBehaviour {
 	}
 
 	void PlayerResetPos(){
-		iTween.MoveTo(gameObject, iTween.Hash("position", pos, "oncomplete", "PlayerFadeIn"));
+		iTween.MoveTo(gameObject, iTween.Hash("position", pos, "islocal", true, "oncomplete", "PlayerFadeIn"));
 	}
 	
 	void PlayerFadeIn(){
