@@ -15,7 +15,12 @@ public class JobTests : TestBase
 		Play("wait 1");
 		Assert.Equal((int)BackGroundMusic.MainTheme, SingletonMonoBehaviour<SoundController>.Instance.BGMIndexInPlaying);
 		Assert.Equal("Version: 1.0.0", Find<Text>("Canvas/Info/Version").text);
+		Assert.Equal("ID: garvevik045", Find<Text>("Canvas/Info/Id").text);
 		Assert.NotNull(Find("Canvas/Rec"));
+		var common = TasteCommon.Current;
+		new GameObject("TasteCommon").AddComponent<TasteCommon>();
+		Play("wait 1");
+		Assert.Same(common, TasteCommon.Current);
 		PlayerPrefs.Reload();
 		Assert.Equal("garvevik045", (string)SaveDataManager.user_id);
 		Start("Title");
@@ -44,9 +49,12 @@ public class JobTests : TestBase
 		Assert.Equal(1f, Find<Text>("Canvas/Text1").color.a, 2);
 		for (int i = 0; i < 12 && Application.loadedLevelName == "Opening"; i++) Play("tap", "wait 4.5");
 		Play("wait 1");
-		Assert.Equal("WorldSelect", Application.loadedLevelName);
+		Assert.Equal("Title", Application.loadedLevelName);
 		Assert.True(DataController.IsPlayedOpening());
 		Assert.NotEqual(0, DataController.GetAchievementCache() & (int)AchievementId.ViewOpening);
+		Start("Opening");
+		Play("key escape", "wait 1");
+		Assert.Equal("WorldSelect", Application.loadedLevelName);
 	}
 
 	[Fact]
@@ -130,11 +138,15 @@ public class JobTests : TestBase
 	[Fact]
 	public void GimmicksMoveNearThePlayerAndTriggersAndGroupsStartTogether()
 	{
-		Start("Stage1-11");
+		Engine.LoadScene("Stage1-11");
+		Find<Explosion>("Course/Explosion").bomb = null;
 		Play("wait 1", "tap", "wait 1");
 		Assert.Equal(0f, Find("Course/Orbit").transform.localEulerAngles.z);
 		Play("wait 10");
 		Assert.NotEqual(0f, Find("Course/Orbit").transform.localEulerAngles.z);
+		var clone = Find<Gimmick>("Course/Orbit").Clone().GetComponent<Gimmick>();
+		clone.InActivate();
+		Assert.False(clone.GetComponent<D2D_SpriteCollider>().enabled);
 		var lineMove2 = Find("Course/LineMove2").transform.position;
 		Play("wait 1");
 		Assert.Equal(lineMove2, Find("Course/LineMove2").transform.position);
@@ -166,9 +178,9 @@ public class JobTests : TestBase
 		var hint = Find("Canvas/TutorialDialog/Frame/Page1/Hint1").transform.localPosition;
 		Play("wait 0.5");
 		Assert.NotEqual(hint, Find("Canvas/TutorialDialog/Frame/Page1/Hint1").transform.localPosition);
-		Play("click Canvas/TutorialDialog/Frame/Next", "wait 1");
+		Play("click Canvas/TutorialDialog/Frame/Next", "wait 6.75");
 		Assert.Null(Find("Canvas/TutorialDialog/Frame/Page1"));
-		Assert.NotNull(Find("Canvas/TutorialDialog/Frame/Page2/Hint5"));
+		Assert.Equal(new Vector3(-90, 10, 0), Find("Canvas/TutorialDialog/Frame/Page2/Hint5").transform.localPosition);
 	}
 
 	[Fact]

@@ -121,6 +121,7 @@ public class RuleTests : TestBase
 		Assert.Equal(-1f, Ratio(TweenType.TriangularWave, 0.75f), 4);
 		Assert.Equal(1f, Ratio(TweenType.SineWave, 0.25f), 4);
 		Assert.Equal(1f, Ratio(TweenType.EaseOutBounce, 1f), 4);
+		Assert.Equal(0.0273f, Ratio(TweenType.EaseInBounce, 0.25f), 3);
 		Assert.True(Ratio(TweenType.EaseOutBack, 0.7f) > 1f);
 	}
 
@@ -178,7 +179,10 @@ public class RuleTests : TestBase
 		pausable.SelectivePause(typeof(AudioSource));
 		Assert.True(mover.enabled);
 		Assert.Equal(PauseStatus.PartlyPaused, pausable.status);
+		Pausable.PauseAll();
 		pausable.Resume();
+		Assert.False(body.isKinematic);
+		Assert.Equal(1f, body.velocity.x);
 
 		pausable.Freeze();
 		Assert.False(mover.enabled);
@@ -247,6 +251,16 @@ public class RuleTests : TestBase
 		Play("key escape", "wait 1");
 		Assert.False(first);
 		Assert.Equal(MessageBox.ResultType.Cancel, results[1]);
+	}
+
+	[Fact]
+	public void DelayCallRunsWithoutTheCommonHost()
+	{
+		bool called = false;
+		Taste.DelayCall(() => called = true, 0.5f);
+		Engine.Run(1f);
+		Assert.True(called);
+		Assert.Null(GameObject.Find("DelayCall"));
 	}
 
 	[Fact]
