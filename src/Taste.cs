@@ -410,7 +410,7 @@ public class Taste {
 		}
 	}
 
-	static IEnumerator DeleteCall(IEnumerator f, GameObject obj) {
+	public static IEnumerator DeleteCall(IEnumerator f, GameObject obj) {
 		yield return f;
 		// The host may already be gone after a scene load, hence the null check.
 		if (obj != null) Object.Destroy(obj);

@@ -24,11 +24,11 @@ public class TasteRec {
 		else {
 			var obj = new GameObject("GetRecEnabled");
 			var mb = obj.AddComponent<CoroutineRunner>();
-			mb.StartCoroutine(CheckEnabled(onGetEnabled, obj));
+			mb.StartCoroutine(Taste.DeleteCall(CheckEnabled(onGetEnabled), obj));
 		}
 	}
 
-	static IEnumerator CheckEnabled(System.Action<bool> onGetEnabled = null, GameObject obj = null) {
+	static IEnumerator CheckEnabled(System.Action<bool> onGetEnabled = null) {
 
 		// Polls up to 30 times at 0.1 s (about 3 s). Polling can only turn isEnabled on, so a
 		// stored true stays true.
@@ -45,8 +45,6 @@ public class TasteRec {
 
 		// Set after the callback, so a GetEnabled call during polling starts a second poll.
 		checkedEnabled = true;
-		// The object that ran the poll is no longer needed.
-		if (obj != null) Object.Destroy(obj);
 	}
 
 	public static void SetMicEnabled(bool enabled) {
