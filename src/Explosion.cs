@@ -54,10 +54,10 @@ public class Explosion : TweenGimmick<Explosion.StateType>
 	
 	private void OnCompletePreAction()
 	{
-		SpriteRenderer r = GetComponent<SpriteRenderer>();
-		if (r != null)
+		SpriteRenderer spriteRenderer = GetComponent<SpriteRenderer>();
+		if (spriteRenderer != null)
 		{
-			r.enabled = false;
+			spriteRenderer.enabled = false;
 		}
 
 		if (bomb != null)

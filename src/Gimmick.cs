@@ -370,9 +370,9 @@ public class Gimmick : MonoBehaviour
 	{
 		// Side effects run only on the edge from inactive to active; a split gimmick never counts
 		// as active.
-		bool o = IsActive;
+		bool wasActive = IsActive;
 		isActivated = true;
-		if (!o && IsActive)
+		if (!wasActive && IsActive)
 		{
 			if (activateSound != null)
 			{
@@ -397,9 +397,9 @@ public class Gimmick : MonoBehaviour
 
 	private void InternalInActivate()
 	{
-		bool o = IsActive;
+		bool wasActive = IsActive;
 		isActivated = false;
-		if (o && !IsActive)
+		if (wasActive && !IsActive)
 		{
 			DisableSpriteCollider();
 			OnInActivate();
@@ -461,16 +461,16 @@ public class Gimmick : MonoBehaviour
 	{
 		clone.transform.localScale = this.transform.localScale;
 
-		Gimmick cng = clone.GetComponent<Gimmick>();
-		cng.isClone = true;
-		cng.cloneBase = false;
-		cng.original = gameObject;
-		cng.fixtureCount = this.FixtureCount;
-		cng.isActivated = isActivated;
-		cng.isKinematic = isKinematic;
+		Gimmick cloneGimmick = clone.GetComponent<Gimmick>();
+		cloneGimmick.isClone = true;
+		cloneGimmick.cloneBase = false;
+		cloneGimmick.original = gameObject;
+		cloneGimmick.fixtureCount = this.FixtureCount;
+		cloneGimmick.isActivated = isActivated;
+		cloneGimmick.isKinematic = isKinematic;
 
 		// The clone's colliders are copied in the source's state, so its flag matches them.
-		cng.isEnabledSpriteCollider = isEnabledSpriteCollider;
+		cloneGimmick.isEnabledSpriteCollider = isEnabledSpriteCollider;
 		CheckPositionActivation();
 	}
 	
@@ -492,7 +492,7 @@ public class Gimmick : MonoBehaviour
 		
 		foreach (GameObject brokenObject in brokenObjects)
 		{
-			Gimmick cng = brokenObject.GetComponent<Gimmick>();
+			Gimmick brokenGimmick = brokenObject.GetComponent<Gimmick>();
 			// New pieces take on this gimmick's settings; the original itself gets OnTaste.
 			if (brokenObject != gameObject)
 			{
@@ -500,7 +500,7 @@ public class Gimmick : MonoBehaviour
 			}
 			else
 			{
-				cng.OnTaste();
+				brokenGimmick.OnTaste();
 			}
 		}
 
@@ -598,9 +598,9 @@ public class Gimmick : MonoBehaviour
 	
 	public void Disable()
 	{
-		bool o = IsActive;
+		bool wasActive = IsActive;
 		isSplit = true;
-		if (o && !IsActive)
+		if (wasActive && !IsActive)
 		{
 			OnInActivate();
 		}

@@ -113,13 +113,13 @@ public class InitMGR : MonoBehaviour {
 		RectTransform trans = idText.transform.parent.GetComponent<RectTransform>();
 		int adHeight = TasteOmotenashi.GetAdHeight();
 		// Used as the reference height when no object named Canvas is found.
-		float restoHeight = 1080;
+		float referenceHeight = 1080;
 
 		GameObject canvas = GameObject.Find("Canvas");
 		if (canvas != null)
 		{
 			CanvasScaler scaler = canvas.GetComponent<CanvasScaler>();
-			restoHeight = scaler.referenceResolution.y;
+			referenceHeight = scaler.referenceResolution.y;
 		}
 
 		// The info panel is moved up by the ad height only once. The height is converted from
@@ -129,7 +129,7 @@ public class InitMGR : MonoBehaviour {
 		{
 			isChangedInfoPosition = true;
 
-			float offset = adHeight * restoHeight / Screen.height;
+			float offset = adHeight * referenceHeight / Screen.height;
 			trans.localPosition += Vector3.up * offset;
 		}
 		

@@ -54,7 +54,7 @@ public class PlayerController : MonoBehaviour
 	public Dictionary<SweetType, Material> materials;
 
 	private bool clearXMove;
-	private bool cranshTransitionWait;
+	private bool crashTransitionWait;
 	private bool exitAnimationStarted;
 	private bool respawnReady;
 
@@ -291,7 +291,7 @@ public class PlayerController : MonoBehaviour
 		rig2d.freezeRotation = false;
 		GetComponent<Pausable>().SelectivePause();
 		GetComponent<Animator>().SetTrigger("Damage");
-		cranshTransitionWait = true;
+		crashTransitionWait = true;
 	}
 
 	// プレイヤーを初期化(スタールモード)
@@ -315,9 +315,9 @@ public class PlayerController : MonoBehaviour
 			AnimatorStateInfo animState = GetComponent<Animator>().GetCurrentAnimatorStateInfo(0);
 			// Crash waits two phases: first for the animator to enter "Damage", then for it to
 			// leave; checking only the exit would fire before the trigger has taken effect.
-			if(cranshTransitionWait){
+			if(crashTransitionWait){
 				if(animState.IsName("Damage")){
-					cranshTransitionWait = false;
+					crashTransitionWait = false;
 				}
 			}else{
 				if(!animState.IsName("Damage")){
@@ -593,14 +593,14 @@ public class PlayerController : MonoBehaviour
 
 							splitObject.transform.position = splitCenter; 
 							splitObject.transform.SetParent(transform);
-							GameObject spliedObject = GameObject.Instantiate<GameObject>(pieceObject);
-							spliedObject.transform.SetParent(splitObject.transform);
-							spliedObject.transform.localPosition = Vector3.zero;
+							GameObject splitPiece = GameObject.Instantiate<GameObject>(pieceObject);
+							splitPiece.transform.SetParent(splitObject.transform);
+							splitPiece.transform.localPosition = Vector3.zero;
 
-							spliedObject.GetComponent<SpriteRenderer>().sortingLayerName = "Player";
-							spliedObject.GetComponent<SpriteRenderer>().sortingOrder = 1;
+							splitPiece.GetComponent<SpriteRenderer>().sortingLayerName = "Player";
+							splitPiece.GetComponent<SpriteRenderer>().sortingOrder = 1;
 
-							gimmick = spliedObject.GetComponent<Gimmick>();
+							gimmick = splitPiece.GetComponent<Gimmick>();
 
 							// Set only when a piece was made; InitCrash also sets it.
 							rig2d.isKinematic = true;

@@ -59,16 +59,16 @@ public class RecDialog : Popup {
 		if (!TasteRec.IsRecording) {
 			recText.text = "開始";
 			recStart.image.sprite = startSprite;
-			PressEffect en = recStart.GetComponent<PressEffect> ();
-			if (en != null) {
-				en.buttonType = ButtonType.Positive;
+			PressEffect pressEffect = recStart.GetComponent<PressEffect> ();
+			if (pressEffect != null) {
+				pressEffect.buttonType = ButtonType.Positive;
 			}
 		} else {
 			recText.text = "停止";
 			recStart.image.sprite = stopSprite;
-			PressEffect en = recStart.GetComponent<PressEffect> ();
-			if (en != null) {
-				en.buttonType = ButtonType.Negative;
+			PressEffect pressEffect = recStart.GetComponent<PressEffect> ();
+			if (pressEffect != null) {
+				pressEffect.buttonType = ButtonType.Negative;
 			}
 		}
 	}

@@ -39,14 +39,14 @@ public class ShowRelationConfirmDialog : Popup {
 	/// Error buttons: a null label hides that button, so empty server strings drop it.
 	/// </summary>
 	public void OnRelationError(GarvevikWWWERROR error) {
-		var btn1Text = !string.IsNullOrEmpty(error.url_button) ? error.url_button : null;
-		var btn2Text = !string.IsNullOrEmpty(error.cancel_button) ? error.cancel_button : null;
+		var urlButtonText = !string.IsNullOrEmpty(error.url_button) ? error.url_button : null;
+		var cancelButtonText = !string.IsNullOrEmpty(error.cancel_button) ? error.cancel_button : null;
 
 		// For an alert, the URL button is dropped unless a URL exists and url_flg is set.
 		if (error.show_alert) {
 			// alert
 			if (string.IsNullOrEmpty(error.url) || !error.url_flg) {
-				btn1Text = null;
+				urlButtonText = null;
 			}
 		}
 		
@@ -69,7 +69,7 @@ public class ShowRelationConfirmDialog : Popup {
 			connectionMessage.StretchSize();
 		} else {
 			connectionMessage.SetMessage(error.message);
-			connectionMessage.SetButton(btn1Text, btn2Text, r => OnErrorButtonDown(r, error), null);
+			connectionMessage.SetButton(urlButtonText, cancelButtonText, r => OnErrorButtonDown(r, error), null);
 			connectionMessage.StretchSize();
 		}
 	}

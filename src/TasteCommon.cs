@@ -63,13 +63,13 @@ public class TasteCommon : MonoBehaviour {
 			ShowAd();
 		}
 
-		bool bFlg = false;
+		bool isSignUp = false;
 		if (string.IsNullOrEmpty(Garvevik.SaveDataManager.user_id)) {
-			bFlg = true;
+			isSignUp = true;
 			Garvevik.SaveDataManager.user_id = "garvevik045";
 			Garvevik.SaveDataManager.Save();
 		}
-		OnOffline(Garvevik.SaveDataManager.user_id, bFlg);
+		OnOffline(Garvevik.SaveDataManager.user_id, isSignUp);
 	}
 
 	//----------
@@ -146,13 +146,13 @@ public class TasteCommon : MonoBehaviour {
 
 				isDemandedReconnection = false;
 
-				bool bFlg = false;
+				bool isSignUp = false;
 				if (string.IsNullOrEmpty(Garvevik.SaveDataManager.user_id)) {
-					bFlg = true;
+					isSignUp = true;
 					Garvevik.SaveDataManager.user_id = "garvevik045";
 					Garvevik.SaveDataManager.Save();
 				}
-				OnOffline(Garvevik.SaveDataManager.user_id, bFlg);
+				OnOffline(Garvevik.SaveDataManager.user_id, isSignUp);
 			} else {
 				isDemandedReconnection = true;
 			}

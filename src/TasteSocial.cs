@@ -25,7 +25,7 @@ public class TasteSocial
 	/// one cached int can report many achievements at once. An enum member equal to zero would
 	/// match every input.
 	/// </summary>
-	static List<AchievementId> EnumAchivements( AchievementId id){
+	static List<AchievementId> EnumAchievements( AchievementId id){
 		List<AchievementId> list = new List<AchievementId>();
 		foreach( AchievementId i in System.Enum.GetValues( typeof( AchievementId))){
 			if( (id & i) == i){
@@ -89,7 +89,7 @@ public class TasteSocial
 	{
 		DataController.UpdateAchievementCache( (int)achievement);
 		SaveDataManager.Save();
-		foreach( var e in EnumAchivements( achievement)){
+		foreach( var e in EnumAchievements( achievement)){
 			ReportAchievementImpl( e);
 		}
 	}

@@ -112,8 +112,8 @@ public class TasteSound
 			SoundController.LoadSE( ( int)se, seDir + sePath[ se].path);
 		}
 
-		foreach( BackGroundMusic se in nextBGM){
-			SoundController.LoadBGM( ( int)se, bgmDir + bgmPath[ se].path);
+		foreach( BackGroundMusic bgm in nextBGM){
+			SoundController.LoadBGM( ( int)bgm, bgmDir + bgmPath[ bgm].path);
 		}
 
 		nextSE.Clear();
