@@ -15,13 +15,8 @@ public class GalleryImageDialog : Popup {
 		var unlockCount = DataController.GetGalleryImagePieceCount (imageNo);
 		// Stops at the shorter of the two lists, so extra masks or counts are ignored.
 		for (var i = 0; i < countList.Count && i < masks.Length; ++i) {
-			var go = masks[i];
-			
 			// Each mask needs a "Condition/count" child with a Text.
-			var t = go.transform.FindChild("Condition/count");
-			var c = t.GetComponent<Text>();
-			
-			c.text = countList[i].ToString();
+			masks[i].transform.FindChild("Condition/count").GetComponent<Text>().text = countList[i].ToString();
 
 			masks[i].SetActive(i >= unlockCount);
 		}

@@ -29,9 +29,9 @@ public class InitMGR : MonoBehaviour {
 
 		// The id and version are shown only once a user id exists; otherwise they wait for
 		// OnConnect.
-		if (!string.IsNullOrEmpty((string)SaveDataManager.user_id))
+		if (!string.IsNullOrEmpty(SaveDataManager.user_id))
 		{
-			UpdateInformation((string)SaveDataManager.user_id);
+			UpdateInformation(SaveDataManager.user_id);
 		}
 
 		if (TasteSocial.isLogin)

@@ -191,9 +191,7 @@ public class MessageBox : Popup {
 	}
 
 	private void SetButtonText( Button btn, string text ) {
-		var tfGO = btn.transform.FindChild( "Text" );
-		var txtSz = tfGO.GetComponent<Text>();
-		txtSz.text = text;
+		btn.transform.FindChild( "Text" ).GetComponent<Text>().text = text;
 	}
 
 	public void StretchSize() {

@@ -64,11 +64,11 @@ public class OptionDialog : Popup {
 	{
 		if (!TasteSound.IsMutedBGM())
 		{
-			bgmButton.GetComponent<Button>().image.sprite = on;
+			bgmButton.image.sprite = on;
 		}
 		else
 		{
-			bgmButton.GetComponent<Button>().image.sprite = off ;
+			bgmButton.image.sprite = off ;
 		}
 	}
 
@@ -84,11 +84,11 @@ public class OptionDialog : Popup {
 			
 		if (!TasteSound.IsMutedSE())
 		{
-			seButton.GetComponent<Button>().image.sprite = on;
+			seButton.image.sprite = on;
 		}
 		else
 		{
-			seButton.GetComponent<Button>().image.sprite = off ;
+			seButton.image.sprite = off ;
 		}
 	}
 	#endregion

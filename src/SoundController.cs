@@ -185,9 +185,7 @@ public class SoundController : SingletonMonoBehaviour<SoundController> {
 		source.loop = true;
 		source.clip = bgm;
 
-		BgmFade BGMFadeFlag = BgmFade.Idle;
-		float BGMFadeVol = 1.0f;
-		BGMInfoDict.Add(index, new BGMInfo(source, BGMFadeFlag, BGMFadeVol, 0, 0, bgm));
+		BGMInfoDict.Add(index, new BGMInfo(source, BgmFade.Idle, 1.0f, 0, 0, bgm));
 		
 		if (BGM_MAX > 0 && BGMInfoDict.Count > BGM_MAX) {
 			Debug.LogWarning("SoundManager Loaded more than " + BGM_MAX + " BGMs(" + BGMInfoDict.Count + "). "
@@ -338,7 +336,7 @@ public class SoundController : SingletonMonoBehaviour<SoundController> {
 			if (!SEsources[i].isPlaying) {
 				SEsources[i].clip = se;
 				// Effective volume is master times the argument, e.g. 0.8 * 0.5 = 0.4.
-				SEsources[i].volume = volume.SE * vol * 1f;
+				SEsources[i].volume = volume.SE * vol;
 				SEsources[i].Play();
 				SeFadeFlag[i] = (int)BgmFade.Idle;
 				SEFadeVol[i] = 0;
