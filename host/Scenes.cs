@@ -14,7 +14,7 @@ public static partial class Scenes
 		Engine.RegisterScene("Opening", Opening);
 		Engine.RegisterScene("WorldSelect", WorldSelect);
 		Engine.RegisterScene("Ending", Ending);
-		for (int w = 1; w <= 7; w++)
+		for (int w = 1; w <= Taste.WorldCount; w++)
 			foreach (int s in StageNumbers) {
 				int world = w, stage = s;
 				Engine.RegisterScene(Taste.GetStageScene(w, s), () => Stage(world, stage));
@@ -155,8 +155,8 @@ public static partial class Scenes
 		var mgr = Add<WorldSelectMGR>(Go("WorldSelectMGR"));
 		mgr.info = Text("Stars", canvas);
 		mgr.piece = Text("Piece", canvas);
-		mgr.worldButtons = new Button[7];
-		for (int i = 0; i < 7; i++) {
+		mgr.worldButtons = new Button[Taste.WorldCount];
+		for (int i = 0; i < Taste.WorldCount; i++) {
 			mgr.worldButtons[i] = Button("World" + (i + 1), canvas, mgr, "OnWorld" + (i + 1) + "Click");
 			mgr.worldButtons[i].transform.localPosition = new Vector3(-300 + 100 * i, 200 * (i % 2), 0);
 			Ui("labels", mgr.worldButtons[i].gameObject);

@@ -69,7 +69,7 @@ public static partial class Scenes
 		((RectTransform)game.gageBar.transform).sizeDelta = new Vector2(400, 40);
 		game.gageEffect = Image("GageEffect", info, "gage_effect");
 		game.itemSprite = Sprite("coin");
-		game.worldTitles = Sprites("world_title_", 7);
+		game.worldTitles = Sprites("world_title_", Taste.WorldCount);
 		game.levelTitles = Sprites("level_title_", 2);
 		game.stageNumbers = Sprites("stage_number_", 3);
 

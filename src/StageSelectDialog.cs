@@ -50,9 +50,9 @@ public class StageSelectDialog : Popup {
 			SetupButton(hardStages[s % 10 - 1], status, stageOn, stageOff, true);
 		}
 		
-		// Worlds below 7 show the next-world panel; the star need and check marks are still set
-		// for world 7.
-		nextWorldPanel.SetActive (world < 7);
+		// Worlds before the last show the next-world panel; the star need and check marks are
+		// still set for the last world.
+		nextWorldPanel.SetActive (world < Taste.WorldCount);
 		int needed = DataController.GetUnlockNextWorldStar (world);
 		int earned = DataController.CountWorldStar (achieve);
 		nextWorldInfo.text = needed.ToString ();

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Cute;
 using Garvevik;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>
 /// TasteConnect.
@@ -108,8 +107,7 @@ public class TasteConnect {
 			// もしオンラインへの接続を要求されいてたらそちらを先に実行する
 			if( OnConnect != null)
 			{
-				ObscuredString userId = SaveDataManager.user_id;
-				OnConnect((string)userId, false);
+				OnConnect(SaveDataManager.user_id, false);
 			}
 		}
 	}
@@ -188,7 +186,7 @@ public class TasteConnect {
 			System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(@"^[01]{18}$");
 			
 			// Always yields seven entries, world1 first, or none at all on error.
-			for (int i = 1; i <= 7; ++i) {
+			for (int i = 1; i <= Taste.WorldCount; ++i) {
 				// ステージ登録状況
 				string str = jsonList[string.Format("world{0}", i)].ToString();
 				if (regex.IsMatch(str)) {

@@ -18,7 +18,7 @@ public class TasteServerAPI: ServerAPI {
 		IDictionary<string, string> relationData = new Dictionary<string, string>();
 		// Worlds 1 to 7 are sent as keys "world1".."world7"; each value is the world's bit set
 		// written in binary and left-padded to 18 digits, e.g. 5 becomes "000000000000000101".
-		for( int i=1;i<=7;++i)
+		for( int i=1;i<=Taste.WorldCount;++i)
 		{
 			int worldBits = DataController.GetWorldAchieve( i);
 			relationData.Add(string.Format("world{0}", i), System.Convert.ToString(worldBits, 2).PadLeft(18, '0'));

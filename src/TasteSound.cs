@@ -79,7 +79,7 @@ public class TasteSound
 		if( !isInitialized){
 			isInitialized = true;
 			// Runs only once per process; later calls keep the queues and volumes as they are.
-			SingletonMonoBehaviour<SoundController>.Instance.Init( 22, 5);
+			SingletonMonoBehaviour<SoundController>.Instance.Init( ( int)SoundEffect.MAX_COUNT, ( int)BackGroundMusic.MAX_COUNT);
 			SingletonMonoBehaviour<SoundController>.Instance.volume.IsBGMOn = DataController.GetBGMStatus();
 			SingletonMonoBehaviour<SoundController>.Instance.volume.BGM = defaultBGMVolume;
 			SingletonMonoBehaviour<SoundController>.Instance.volume.IsSEOn = DataController.GetSEStatus();
