@@ -66,15 +66,15 @@ public static partial class Scenes
 		Inactive(mgr.versionText.gameObject);
 
 		var option = Popup<OptionDialog>("OptionDialog", canvas);
-		var of = Frame(option);
+		var optionFrame = Frame(option);
 		option.on = Sprite("option_on"); option.off = Sprite("option_off");
-		option.bgmButton = Button("BGM", of, option, "OnBGMClick");
-		option.seButton = Button("SE", of, option, "OnSEClick");
-		Button("Copyright", of, option, "OnCopyrightClick");
-		Button("Inquiry", of, option, "OnInquiryClick");
-		Button("Agreement", of, option, "OnAgreementClick");
-		Button("Review", of, option, "OnReviewClick");
-		Button("Relation", of, option, "OnRelationClick");
+		option.bgmButton = Button("BGM", optionFrame, option, "OnBGMClick");
+		option.seButton = Button("SE", optionFrame, option, "OnSEClick");
+		Button("Copyright", optionFrame, option, "OnCopyrightClick");
+		Button("Inquiry", optionFrame, option, "OnInquiryClick");
+		Button("Agreement", optionFrame, option, "OnAgreementClick");
+		Button("Review", optionFrame, option, "OnReviewClick");
+		Button("Relation", optionFrame, option, "OnRelationClick");
 		mgr.optionDialog = option;
 
 		var copyright = Popup<CopyrightDialog>("CopyrightDialog", canvas);
@@ -109,13 +109,13 @@ public static partial class Scenes
 		inputConfirm.inputRelation = input;
 
 		var rec = Popup<RecDialog>("RecDialog", canvas);
-		var rf = Frame(rec);
+		var recFrame = Frame(rec);
 		rec.on = Sprite("mic_on"); rec.off = Sprite("mic_off");
 		rec.startSprite = Sprite("rec_start"); rec.stopSprite = Sprite("rec_stop");
-		rec.micEnableButton = Button("Mic", rf, rec, "OnToggleMicStatus");
-		rec.recStart = Button("Start", rf, rec, "OnToggleRec");
+		rec.micEnableButton = Button("Mic", recFrame, rec, "OnToggleMicStatus");
+		rec.recStart = Button("Start", recFrame, rec, "OnToggleRec");
 		rec.recText = Text("Text", rec.recStart.gameObject);
-		Button("Watch", rf, rec, "OnWatchVideo");
+		Button("Watch", recFrame, rec, "OnWatchVideo");
 		mgr.recDialog = rec;
 	}
 
@@ -172,14 +172,14 @@ public static partial class Scenes
 		Text("Message", Frame(mgr.worldNotification), "新しいワールドが開放されました");
 
 		var gallery = Popup<GalleryDialog>("GalleryDialog", canvas);
-		var gf = Frame(gallery);
+		var galleryFrame = Frame(gallery);
 		gallery.disabledButton = Sprite("gallery_disabled"); gallery.endingButton = Sprite("gallery_ending");
 		gallery.galleryButtonOff = Sprite("gallery_off");
 		gallery.galleryButtonImage1 = Sprite("gallery_image1"); gallery.galleryButtonImage2 = Sprite("gallery_image2");
-		gallery.ed = Button("Ending", gf, gallery, "OnEndingClick");
-		gallery.image1 = Button("Image1", gf, gallery, "OnGalleryImage1Click");
-		gallery.image2 = Button("Image2", gf, gallery, "OnGalleryImage2Click");
-		Button("Opening", gf, gallery, "OnOpeningClick");
+		gallery.ed = Button("Ending", galleryFrame, gallery, "OnEndingClick");
+		gallery.image1 = Button("Image1", galleryFrame, gallery, "OnGalleryImage1Click");
+		gallery.image2 = Button("Image2", galleryFrame, gallery, "OnGalleryImage2Click");
+		Button("Opening", galleryFrame, gallery, "OnOpeningClick");
 		gallery.lockImage1 = Text("Lock", gallery.image1.gameObject);
 		gallery.lockImage2 = Text("Lock", gallery.image2.gameObject);
 		gallery.image1Dialog = GalleryImage(canvas, 1, 9);
@@ -193,9 +193,9 @@ public static partial class Scenes
 		mgr.galleryNotification = notice;
 
 		var tutorial = Popup<TutorialDialog>("TutorialDialog", canvas);
-		var tf = Frame(tutorial);
-		tutorial.page1 = Ui("Page1", tf);
-		tutorial.page2 = Inactive(Ui("Page2", tf));
+		var tutorialFrame = Frame(tutorial);
+		tutorial.page1 = Ui("Page1", tutorialFrame);
+		tutorial.page2 = Inactive(Ui("Page2", tutorialFrame));
 		tutorial.tutorial1 = Add<Tutorial1>(Image("Hint1", tutorial.page1, "finger").gameObject);
 		tutorial.tutorial1.arrow = Image("Arrow", tutorial.page1, "arrow").gameObject;
 		tutorial.tutorial2 = Add<Tutorial2>(Image("Hint2", tutorial.page1, "finger").gameObject);
@@ -207,20 +207,20 @@ public static partial class Scenes
 		tutorial.tutorial4.anim = Add<Animator>(hint4);
 		tutorial.tutorial4.anim.entryState = "Loop";
 		tutorial.tutorial5 = Add<Tutorial5>(Image("Hint5", tutorial.page2, "finger").gameObject);
-		Button("Next", tf, tutorial, "OnNextPage");
+		Button("Next", tutorialFrame, tutorial, "OnNextPage");
 		mgr.tutorialDialog = tutorial;
 
 		var select = Popup<StageSelectDialog>("StageSelectDialog", canvas);
-		var sf = Frame(select);
-		select.title = Image("Title", sf);
-		select.background = Image("Background", sf);
+		var selectFrame = Frame(select);
+		select.title = Image("Title", selectFrame);
+		select.background = Image("Background", selectFrame);
 		select.normalStars = new Image[9];
 		select.hardStars = new Image[9];
 		for (int i = 0; i < 9; i++) {
-			select.normalStars[i] = Image("NormalStar" + (i + 1), sf);
-			select.hardStars[i] = Image("HardStar" + (i + 1), sf);
+			select.normalStars[i] = Image("NormalStar" + (i + 1), selectFrame);
+			select.hardStars[i] = Image("HardStar" + (i + 1), selectFrame);
 		}
-		select.nextWorldPanel = Ui("NextWorld", sf);
+		select.nextWorldPanel = Ui("NextWorld", selectFrame);
 		select.nextWorldInfo = Text("Need", select.nextWorldPanel);
 		select.checkStage3 = Ui("CheckStage3", select.nextWorldPanel);
 		select.checkStar = Ui("CheckStar", select.nextWorldPanel);
@@ -228,19 +228,19 @@ public static partial class Scenes
 		select.normalStages = new Button[3];
 		select.hardStages = new Button[3];
 		for (int i = 0; i < 3; i++) {
-			select.normalStages[i] = Button("Stage1" + (i + 1), sf, select, "OnStage1" + (i + 1));
-			select.hardStages[i] = Button("Stage2" + (i + 1), sf, select, "OnStage2" + (i + 1));
+			select.normalStages[i] = Button("Stage1" + (i + 1), selectFrame, select, "OnStage1" + (i + 1));
+			select.hardStages[i] = Button("Stage2" + (i + 1), selectFrame, select, "OnStage2" + (i + 1));
 		}
 		mgr.stageSelect = select;
 
 		var confirm = Popup<StageConfirmDialog>("StageConfirmDialog", canvas);
-		var cf = Frame(confirm);
-		confirm.star1 = Image("Star1", cf); confirm.star2 = Image("Star2", cf); confirm.star3 = Image("Star3", cf);
-		confirm.title = Image("Title", cf); confirm.titleNum = Image("TitleNum", cf);
+		var confirmFrame = Frame(confirm);
+		confirm.star1 = Image("Star1", confirmFrame); confirm.star2 = Image("Star2", confirmFrame); confirm.star3 = Image("Star3", confirmFrame);
+		confirm.title = Image("Title", confirmFrame); confirm.titleNum = Image("TitleNum", confirmFrame);
 		confirm.starOn = Sprite("star_on"); confirm.starOff = Sprite("star_off");
 		confirm.textNormal = Sprite("text_normal"); confirm.textHard = Sprite("text_hard");
 		confirm.stageNo = Sprites("stage_no_", 3);
-		Button("Start", cf, confirm, "OnStageConfirmClick");
+		Button("Start", confirmFrame, confirm, "OnStageConfirmClick");
 		select.stageConfirm = confirm;
 	}
 

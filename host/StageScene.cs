@@ -95,34 +95,34 @@ public static partial class Scenes
 		Add<Rigidbody2D>(player).isKinematic = true;
 		Add<Animator>(player).stateEndEvents["Goal"] = "OnEndClearAnimation";
 		Add<Pausable>(player);
-		var pc = Add<PlayerController>(player);
+		var playerController = Add<PlayerController>(player);
 		game.player = player;
 		Go("BlackHole", player, 0.3f, 0);
 		var baloon = Go("Baloon", player, 0, 1.2f);
 		Add<SpriteRenderer>(baloon);
 		Add<BaloonController>(baloon);
-		pc.lifeBaloons = Sprites("baloon_", 5);
-		pc.crashParticle = Particle("CrashParticle", player);
-		pc.tasteParticle = Particle("TasteParticle", player);
-		pc.coinParticle = Particle("CoinParticle", player);
-		pc.defaultParticleMaterial = new Material { name = "particle_default" };
-		pc.candyParticleMaterial = new Material { name = "particle_candy" };
-		pc.defaultSplitter = pc.candySplitter = pc.chocolateSplitter = pc.creamSplitter = pc.snackSplitter = pc.jellySplitter = new Texture2D { name = "splitter" };
-		pc.candyParticleCount = 20; pc.candyParticleSize = 1f;
+		playerController.lifeBaloons = Sprites("baloon_", 5);
+		playerController.crashParticle = Particle("CrashParticle", player);
+		playerController.tasteParticle = Particle("TasteParticle", player);
+		playerController.coinParticle = Particle("CoinParticle", player);
+		playerController.defaultParticleMaterial = new Material { name = "particle_default" };
+		playerController.candyParticleMaterial = new Material { name = "particle_candy" };
+		playerController.defaultSplitter = playerController.candySplitter = playerController.chocolateSplitter = playerController.creamSplitter = playerController.snackSplitter = playerController.jellySplitter = new Texture2D { name = "splitter" };
+		playerController.candyParticleCount = 20; playerController.candyParticleSize = 1f;
 
 		// camera
 		var camera = Go("Main Camera", null, 0, 0);
 		camera.tag = "MainCamera";
 		Add<Camera>(camera);
-		var cc = Add<CameraController>(camera);
-		cc.player = player;
-		cc.offset = 2f;
+		var cameraController = Add<CameraController>(camera);
+		cameraController.player = player;
+		cameraController.offset = 2f;
 
 		// stage
 		var stage = Go("Stage");
-		var sc = Add<StageController>(stage);
-		sc.worldNo = world;
-		sc.stageNo = stageNo;
+		var stageController = Add<StageController>(stage);
+		stageController.worldNo = world;
+		stageController.stageNo = stageNo;
 		game.stage = stage;
 		Scroller("Ceiling", stage, player, 1f, 6f, "Sky", "Roof", null);
 		Scroller("Background", stage, player, 0.5f, 0f, null, null, null);

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>One short test a job of JOBS.md, played through the host's scenes and commands.</summary>
+/// <summary>One short test for each thing the player does, played through the host's scenes and commands.</summary>
 public class JobTests : TestBase
 {
 	[Fact]
