@@ -6,8 +6,6 @@ using static Build;
 
 public static partial class Scenes
 {
-	public static readonly int[] StageNumbers = { 11, 12, 13, 21, 22, 23 };
-
 	public static void Register()
 	{
 		Engine.RegisterScene("Title", Title);
@@ -15,7 +13,7 @@ public static partial class Scenes
 		Engine.RegisterScene("WorldSelect", WorldSelect);
 		Engine.RegisterScene("Ending", Ending);
 		for (int w = 1; w <= Taste.WorldCount; w++)
-			foreach (int s in StageNumbers) {
+			foreach (int s in DataController.StageOrder) {
 				int world = w, stage = s;
 				Engine.RegisterScene(Taste.GetStageScene(w, s), () => Stage(world, stage));
 			}

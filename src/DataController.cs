@@ -6,7 +6,7 @@ using UnityEngine;
 /// A world's achievement holds 3 bits (AchieveEnum) for each of its stages 11, 12, 13, 21, 22, 23 in that order.
 /// </summary>
 public static class DataController {
-	static readonly int[] stageOrder = { 11, 12, 13, 21, 22, 23 };
+	public static readonly int[] StageOrder = { 11, 12, 13, 21, 22, 23 };
 
 	// Stars a world needs (with its stage 13 cleared) to open the next one.
 	static readonly int[] unlockNextWorldStar = { 5, 7, 9, 11, 13, 15, 17 };
@@ -72,11 +72,11 @@ public static class DataController {
 
 	/// <summary>The clear bit of the step-th stage (1..6) of a world; step 3 is stage 13.</summary>
 	public static bool IsClearedStep(int achieve, int step) {
-		return GetAchieveBit(achieve, stageOrder[step - 1], AchieveEnum.clear);
+		return GetAchieveBit(achieve, StageOrder[step - 1], AchieveEnum.clear);
 	}
 
 	public static bool GetStageStatus(int world, int stage) {
-		int index = System.Array.IndexOf(stageOrder, stage);
+		int index = System.Array.IndexOf(StageOrder, stage);
 		return index == 0 || (index > 0 && IsClearedStep(GetWorldAchieve(world), index));
 	}
 
